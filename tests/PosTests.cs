@@ -45,10 +45,14 @@ namespace ValdeLor.Tests
             P_Innner_Request req = new P_Innner_Request { TradeType = "SALE", OrderNo = "ORD1", Sktno = "01", Jlbh = "7" };
             R_Innner_Resp res = new R_Innner_Resp { ActTotalFee = "1234", CouponFee_Shop = "34", TransactionId = "T1", OutTradeNo = "S1" };
             Assert.True(PosDBProc.SavePaymentDetail(req, res, out msgInfo));
+            req.OrderNo = "ORD3";
+            req.RefundNo = "RF1";
+            Assert.True(PosDBProc.SavePaymentDetail(req, res, out msgInfo));
             res.CouponFee = "5";
             Assert.True(PosDBProc.SavePaymentDetail("REFUND", "WECHAT", "05", "01", "8", "ORD2", res, out msgInfo));
 
-            Assert.Equal(1, Count("select count(*) from POS_O2OPAY where ORDERNO='ORD1' and ACTTOTALFEE=1234 and COUPONFEE=0 and COUPONFEE_SHOP=34 and REFUNDID='T1'"));
+            Assert.Equal(1, Count("select count(*) from POS_O2OPAY where ORDERNO='ORD1' and ACTTOTALFEE=1234 and COUPONFEE=0 and COUPONFEE_SHOP=34 and REFUNDID is null"));
+            Assert.Equal(1, Count("select count(*) from POS_O2OPAY where ORDERNO='ORD3' and OUTREFUNDNO='RF1' and REFUNDID='T1'"));
             Assert.Equal(1, Count("select count(*) from POS_O2OPAY where ORDERNO='ORD2' and ACTTOTALFEE=1234 and COUPONFEE=5 and RECEIPTNO='8' and BUYERCODE='WECHAT'"));
         }
 
@@ -56,7 +60,7 @@ namespace ValdeLor.Tests
         public void GetChannelType_NamesChannels()
         {
             Assert.Equal("ALIPAY", CommonData.GetChannelType(ChannelType.CT_ZFB));
-            Assert.Equal("", CommonData.GetChannelType(ChannelType.CT_YLEWM));
+            Assert.Equal("YLEWM", CommonData.GetChannelType(ChannelType.CT_YLEWM));
         }
 
         [Fact]

@@ -135,7 +135,7 @@ namespace ValdeLor.DBProc
                 payres.couponFee_Shop = int.Parse(res.CouponFee_Shop);
             }
 
-            if (string.IsNullOrEmpty(req.RefundNo))
+            if (!string.IsNullOrEmpty(req.RefundNo))
             {
                 payres.refundId = res.TransactionId;
             }

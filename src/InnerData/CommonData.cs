@@ -33,6 +33,8 @@ namespace ValdeLor.InnerData
                     return "WECHAT";
                 case ChannelType.CT_ZFB:
                     return "ALIPAY";
+                case ChannelType.CT_YLEWM:
+                    return "YLEWM";
                 case ChannelType.CT_OTHERS:
                     return "OTHER";
                 default:

@@ -184,7 +184,7 @@ namespace ValdeLor.InnerData
         /// </summary>
         private string refundNo;
         /// <summary>
-        /// When empty, the saved payment record uses TransactionId as refundId.
+        /// When set, the saved payment record uses TransactionId as refundId.
         /// </summary>
         [JsonProperty(PropertyName = "refundNo")]
         public string RefundNo

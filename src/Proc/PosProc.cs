@@ -86,14 +86,14 @@ namespace ValdeLor.Proc
             resObj = null;
             msgInfo = null;
 
-            PublicDataReq req = new PublicDataReq();
-            TradePayReq tradeReq = new TradePayReq();
+            PublicDataReq req;
+            TradePayReq tradeReq;
 
-            object req_t; object tradeReq_t;
-            // The return value of MakeRequest is ignored. The casts below rely on it having built
+            object tradeReq_t;
+            // The return value of MakeRequest is ignored. The cast below relies on it having built
             // the request type that matches TradeType.
-            MakeRequest(innerReqObj, out req_t, out tradeReq_t, out msgInfo);
-            req = (PublicDataReq)req_t; tradeReq = (TradePayReq)tradeReq_t;
+            MakeRequest(innerReqObj, out req, out tradeReq_t, out msgInfo);
+            tradeReq = (TradePayReq)tradeReq_t;
 
             //请求
             PublicDataRes res ; TradePayRes tradeRes;
@@ -101,7 +101,7 @@ namespace ValdeLor.Proc
             bool bOk = PosBussiness.TradePay(innerReqObj, req, tradeReq, out res, out tradeRes, out msgInfo);
             if (bOk)
             {
-                R_Innner_Resp _Innner_Resp = new R_Innner_Resp();
+                R_Innner_Resp _Innner_Resp;
                 // The response is built only when the business call succeeds. Otherwise resObj
                 // stays null and msgInfo comes from the business layer.
                 MakeResponse(innerReqObj, res, tradeRes, out _Innner_Resp, out msgInfo);
@@ -115,12 +115,12 @@ namespace ValdeLor.Proc
             resObj = null;
             msgInfo = null;
 
-            PublicDataReq req = new PublicDataReq();
-            TradeQueryReq tradeReq = new TradeQueryReq();
+            PublicDataReq req;
+            TradeQueryReq tradeReq;
 
-            object req_t; object tradeReq_t;
-            MakeRequest(innerReqObj, out req_t, out tradeReq_t, out msgInfo);
-            req = (PublicDataReq)req_t; tradeReq = (TradeQueryReq)tradeReq_t;
+            object tradeReq_t;
+            MakeRequest(innerReqObj, out req, out tradeReq_t, out msgInfo);
+            tradeReq = (TradeQueryReq)tradeReq_t;
 
             //请求
             PublicDataRes res; TradeQueryRes tradeRes;
@@ -128,7 +128,7 @@ namespace ValdeLor.Proc
             bool bOk = PosBussiness.TradeQuery(innerReqObj, req, tradeReq, out res, out tradeRes, out msgInfo);
             if (bOk)
             {
-                R_Innner_Resp _Innner_Resp = new R_Innner_Resp();
+                R_Innner_Resp _Innner_Resp;
                 MakeResponse(innerReqObj, res, tradeRes, out _Innner_Resp, out msgInfo);
                 resObj = _Innner_Resp;
             }
@@ -140,12 +140,12 @@ namespace ValdeLor.Proc
             resObj = null;
             msgInfo = null;
 
-            PublicDataReq req = new PublicDataReq();
-            TradeRefundReq tradeReq = new TradeRefundReq();
+            PublicDataReq req;
+            TradeRefundReq tradeReq;
 
-            object req_t; object tradeReq_t;
-            MakeRequest(innerReqObj, out req_t, out tradeReq_t, out msgInfo);
-            req = (PublicDataReq)req_t; tradeReq = (TradeRefundReq)tradeReq_t;
+            object tradeReq_t;
+            MakeRequest(innerReqObj, out req, out tradeReq_t, out msgInfo);
+            tradeReq = (TradeRefundReq)tradeReq_t;
 
             //请求
             PublicDataRes res; TradeRefundRes tradeRes;
@@ -153,7 +153,7 @@ namespace ValdeLor.Proc
             bool bOk = PosBussiness.TradeRefund(innerReqObj, req, tradeReq, out res, out tradeRes, out msgInfo);
             if (bOk)
             {
-                R_Innner_Resp _Innner_Resp = new R_Innner_Resp();
+                R_Innner_Resp _Innner_Resp;
                 MakeResponse(innerReqObj, res, tradeRes, out _Innner_Resp, out msgInfo);
                 resObj = _Innner_Resp;
             }
@@ -169,7 +169,7 @@ namespace ValdeLor.Proc
         /// <param name="tradeReq"></param>
         /// <param name="msgInfo"></param>
         /// <returns></returns>
-        private static bool MakeRequest(P_Innner_Request reqObj, out object req, out object tradeReq, out MsgInfo msgInfo)
+        private static bool MakeRequest(P_Innner_Request reqObj, out PublicDataReq req, out object tradeReq, out MsgInfo msgInfo)
         {
             req = null;
             tradeReq = null;
@@ -185,14 +185,14 @@ namespace ValdeLor.Proc
             // example, "01" + "123" + "1600000000" gives "011231600000000". request_id appends a
             // yyyyMMddHHmmss stamp to that.
             req = new PublicDataReq();
-            ((PublicDataReq)req).term_request_id = reqObj.Sktno + reqObj.Jlbh + Convert.ToInt64(ts.TotalSeconds).ToString();
+            req.term_request_id = reqObj.Sktno + reqObj.Jlbh + Convert.ToInt64(ts.TotalSeconds).ToString();
 
-            ((PublicDataReq)req).request_id = ((PublicDataReq)req).term_request_id + System.DateTime.Now.ToString("yyyyMMddHHmmss");
-            ((PublicDataReq)req).timestamp = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            ((PublicDataReq)req).biz_channel = "umszj.channel.mix";
-            ((PublicDataReq)req).sign_type = "md5";
-            ((PublicDataReq)req).sign_format = "pem";
-            ((PublicDataReq)req).version = "2.0.0";
+            req.request_id = req.term_request_id + DateTime.Now.ToString("yyyyMMddHHmmss");
+            req.timestamp = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            req.biz_channel = "umszj.channel.mix";
+            req.sign_type = "md5";
+            req.sign_format = "pem";
+            req.version = "2.0.0";
 
             #endregion req
 
@@ -201,52 +201,55 @@ namespace ValdeLor.Proc
             // common channel.
             if (reqObj.TradeType.Equals(CommonData.TRADETYPE_SALE))
             {
-                ((PublicDataReq)req).biz_type = "umszj.trade.pay";
+                req.biz_type = "umszj.trade.pay";
                 // TotalFee arrives in fen and is sent in yuan. For example, "1234" becomes
                 // "12.34". int.Parse throws on empty or non-numeric input.
-                tradeReq = new TradePayReq();
-                ((TradePayReq)tradeReq).ext_no = reqObj.OutTradeNo;
-                ((TradePayReq)tradeReq).auth_code = reqObj.BuyerCode;
-                ((TradePayReq)tradeReq).currency = "CNY";
-                ((TradePayReq)tradeReq).subject = "线下交易";
-                ((TradePayReq)tradeReq).total_amount = (int.Parse(reqObj.TotalFee)*1.0 / 100).ToString();
+                TradePayReq payReq = new TradePayReq();
+                tradeReq = payReq;
+                payReq.ext_no = reqObj.OutTradeNo;
+                payReq.auth_code = reqObj.BuyerCode;
+                payReq.currency = "CNY";
+                payReq.subject = "线下交易";
+                payReq.total_amount = (int.Parse(reqObj.TotalFee)*1.0 / 100).ToString();
             }
 
             else if (reqObj.TradeType.Equals(CommonData.TRADETYPE_QUERY) || reqObj.TradeType.Equals(CommonData.TRADETYPE_REFUNDQUERY))
             {
-                ((PublicDataReq)req).biz_channel = "umszj.channel.common";
-                ((PublicDataReq)req).biz_type = "umszj.trade.query";
+                req.biz_channel = "umszj.channel.common";
+                req.biz_type = "umszj.trade.query";
                 // The same query body serves both kinds of query. type selects "common" or
                 // "refund", and a refund query also sends the refund number as refund_trade_no.
-                tradeReq = new TradeQueryReq();
-                ((TradeQueryReq)tradeReq).ext_no = reqObj.OutTradeNo;
-                ((TradeQueryReq)tradeReq).trade_no = reqObj.TransactionId;
-                ((TradeQueryReq)tradeReq).phone_code = reqObj.ChannelTradeNo;
+                TradeQueryReq queryReq = new TradeQueryReq();
+                tradeReq = queryReq;
+                queryReq.ext_no = reqObj.OutTradeNo;
+                queryReq.trade_no = reqObj.TransactionId;
+                queryReq.phone_code = reqObj.ChannelTradeNo;
 
                 if (reqObj.TradeType.Equals(CommonData.TRADETYPE_QUERY))
                 {
-                    ((TradeQueryReq)tradeReq).type = "common";
+                    queryReq.type = "common";
                 }
                 else
                 {
-                    ((TradeQueryReq)tradeReq).type = "refund";
-                    ((TradeQueryReq)tradeReq).refund_trade_no = reqObj.OutTradeNo;
+                    queryReq.type = "refund";
+                    queryReq.refund_trade_no = reqObj.OutTradeNo;
                 }
             }
 
             else if (reqObj.TradeType.Equals(CommonData.TRADETYPE_REFUND))
             {
-                ((PublicDataReq)req).biz_type = "umszj.trade.refund";
-                ((PublicDataReq)req).request_id = ((PublicDataReq)req).term_request_id + System.DateTime.Now.ToString("yyyyMMddHHmmss");
+                req.biz_type = "umszj.trade.refund";
+                req.request_id = req.term_request_id + DateTime.Now.ToString("yyyyMMddHHmmss");
                 // For a refund, ext_no and trade_no identify the original sale, and OutTradeNo is
                 // the new refund number. request_id is rebuilt here the same way as in the header.
-                tradeReq = new TradeRefundReq();
-                ((TradeRefundReq)tradeReq).ext_no = reqObj.OutTradeNo_Old;
-                ((TradeRefundReq)tradeReq).trade_no = reqObj.TransactionId_Old;
-                ((TradeRefundReq)tradeReq).phone_code = reqObj.ChannelTradeNo;
-                ((TradeRefundReq)tradeReq).refund_trade_no = reqObj.OutTradeNo;
-                ((TradeRefundReq)tradeReq).currency = "CNY";
-                ((TradeRefundReq)tradeReq).refund_amount = (int.Parse(reqObj.TotalFee) * 1.0 / 100).ToString();
+                TradeRefundReq refundReq = new TradeRefundReq();
+                tradeReq = refundReq;
+                refundReq.ext_no = reqObj.OutTradeNo_Old;
+                refundReq.trade_no = reqObj.TransactionId_Old;
+                refundReq.phone_code = reqObj.ChannelTradeNo;
+                refundReq.refund_trade_no = reqObj.OutTradeNo;
+                refundReq.currency = "CNY";
+                refundReq.refund_amount = (int.Parse(reqObj.TotalFee) * 1.0 / 100).ToString();
             }
 
             #endregion tradeReq
@@ -259,18 +262,17 @@ namespace ValdeLor.Proc
         /// records the payment. It returns true even when the gateway reports failure; Status
         /// carries the outcome.
         /// </summary>
-        private static bool MakeResponse(P_Innner_Request _Innner_Request, object resObj, object tradeResObj, out R_Innner_Resp _Innner_Resp, out MsgInfo msgInfo)
+        private static bool MakeResponse(P_Innner_Request _Innner_Request, PublicDataRes res, object tradeResObj, out R_Innner_Resp _Innner_Resp, out MsgInfo msgInfo)
         {
             msgInfo = null;
             _Innner_Resp = new R_Innner_Resp();
 
-            PublicDataRes res = (PublicDataRes)resObj;
             // code is checked first at the communication level, with spaces ignored. Anything
             // other than "100" becomes Status "0" and carries the gateway's code and message.
             if (res.code.Replace(" ", "") != "100")
             {
                 _Innner_Resp.Status = "0";
-                _Innner_Resp.ReturnCode = res.code.ToString();
+                _Innner_Resp.ReturnCode = res.code;
                 _Innner_Resp.ReturnMsg = res.message;
             }
             else
@@ -288,7 +290,7 @@ namespace ValdeLor.Proc
                 if (res.sub_code.Replace(" ", "") != "100")
                 {
                     _Innner_Resp.Status = "0";
-                    _Innner_Resp.ReturnCode = res.sub_code.ToString();
+                    _Innner_Resp.ReturnCode = res.sub_code;
                     _Innner_Resp.ReturnMsg = res.sub_message;
 
                     return true;

@@ -271,7 +271,7 @@ namespace ValdeLor.Proc
             // other than "100" becomes Status "0" and carries the gateway's code and message.
             if (res.code.Replace(" ", "") != "100")
             {
-                _Innner_Resp.Status = "0";
+                _Innner_Resp.Status = ((int)TradeStatus.TS_FAILED).ToString();
                 _Innner_Resp.ReturnCode = res.code;
                 _Innner_Resp.ReturnMsg = res.message;
             }
@@ -289,7 +289,7 @@ namespace ValdeLor.Proc
                 // and nothing is saved.
                 if (res.sub_code.Replace(" ", "") != "100")
                 {
-                    _Innner_Resp.Status = "0";
+                    _Innner_Resp.Status = ((int)TradeStatus.TS_FAILED).ToString();
                     _Innner_Resp.ReturnCode = res.sub_code;
                     _Innner_Resp.ReturnMsg = res.sub_message;
 
@@ -299,7 +299,7 @@ namespace ValdeLor.Proc
                 {
                     _Innner_Resp.ReturnCode = "0";
                     _Innner_Resp.ReturnMsg = res.message;
-                    _Innner_Resp.Status = "1";
+                    _Innner_Resp.Status = ((int)TradeStatus.TS_SUCCESS).ToString();
 
                     string tradeType = _Innner_Request.TradeType;
                     // Each trade type casts tradeResObj to its own reply class. A mismatched type
@@ -329,19 +329,19 @@ namespace ValdeLor.Proc
                         // till can query again, and TRADE_FAILED or any unknown status gives 0.
                         if (tradeRes.trade_status == "TRADE_SUCCESS")
                         {
-                            _Innner_Resp.Status = "1";
+                            _Innner_Resp.Status = ((int)TradeStatus.TS_SUCCESS).ToString();
                         }
                         else if (tradeRes.trade_status == "TS_NEEDQUERY")
                         {
-                            _Innner_Resp.Status = "2";
+                            _Innner_Resp.Status = ((int)TradeStatus.TS_NEEDQUERY).ToString();
                         }
                         else if (tradeRes.trade_status == "TRADE_FAILED")
                         {
-                            _Innner_Resp.Status = "0";
+                            _Innner_Resp.Status = ((int)TradeStatus.TS_FAILED).ToString();
                         }
                         else
                         {
-                            _Innner_Resp.Status = "0";
+                            _Innner_Resp.Status = ((int)TradeStatus.TS_FAILED).ToString();
                         }
                         
                     }

@@ -41,17 +41,13 @@ namespace ValdeLor.Bussiness
             req.merchant_id = interfaceParam.Val2;
             //终端号
             req.terminal_id = interfaceParam.Val3;
-            SortedDictionary<string, string> paramsMap = new SortedDictionary<string, string>();
-            SortedDictionary<string, string> paramsStrDictionary = new SortedDictionary<string, string>();
-            SortedDictionary<string, string> respParamsMap = new SortedDictionary<string, string>();
-
             // biz_content must be set before signing because it is one of the signed fields.
             // Setting it after GetKeyAndValue would send a body that does not match the signature.
             req.biz_content = JsonHelper.ToJson(payReq, true);
 
             // The signing map leaves out sign, sign_type and sign_format, so the signature never
             // covers itself.
-            paramsMap = GetKeyAndValue(req, true);
+            SortedDictionary<string, string> paramsMap = GetKeyAndValue(req, true);
             string strkey = interfaceParam.Appsecret;
             string strSign = GetMD5Sign(paramsMap, strkey) ;
             req.sign = strSign;
@@ -73,7 +69,7 @@ namespace ValdeLor.Bussiness
             }
             // This map is built after req.sign is set, so the posted form includes the signature
             // along with its type and format.
-            paramsStrDictionary = GetKeyAndValue(req, false);
+            SortedDictionary<string, string> paramsStrDictionary = GetKeyAndValue(req, false);
             //发送请求
             if (NetUtils.PostTransKeyAndValu(url, paramsStrDictionary, ref strResp))
             {
@@ -154,13 +150,9 @@ namespace ValdeLor.Bussiness
             req.merchant_id = interfaceParam.Val2;
             //终端号
             req.terminal_id = interfaceParam.Val3;
-            SortedDictionary<string, string> paramsMap = new SortedDictionary<string, string>();
-            SortedDictionary<string, string> paramsStrDictionary = new SortedDictionary<string, string>();
-            SortedDictionary<string, string> respParamsMap = new SortedDictionary<string, string>();
-
             req.biz_content = JsonHelper.ToJson(queryReq, true);
 
-            paramsMap = GetKeyAndValue(req, true);
+            SortedDictionary<string, string> paramsMap = GetKeyAndValue(req, true);
             string strkey = interfaceParam.Appsecret;
             string strSign = GetMD5Sign(paramsMap, strkey);
             req.sign = strSign;
@@ -176,7 +168,7 @@ namespace ValdeLor.Bussiness
                 CommonUtils.SaveIntetfaceInfo(reqObj.StoreId, reqObj.OrderNo, reqObj.InterfaceId
                 , "UPAY查询", url + " 加密前数据：" + JsonHelper.ToJson(req) + " 加密后数据：" + strOldReq, "", "", "", -1, intlogkey);
             }
-            paramsStrDictionary = GetKeyAndValue(req, false);
+            SortedDictionary<string, string> paramsStrDictionary = GetKeyAndValue(req, false);
             //发送请求
             if (NetUtils.PostTransKeyAndValu(url, paramsStrDictionary, ref strResp))
             {
@@ -250,13 +242,9 @@ namespace ValdeLor.Bussiness
             req.merchant_id = interfaceParam.Val2;
             //终端号
             req.terminal_id = interfaceParam.Val3;
-            SortedDictionary<string, string> paramsMap = new SortedDictionary<string, string>();
-            SortedDictionary<string, string> paramsStrDictionary = new SortedDictionary<string, string>();
-            SortedDictionary<string, string> respParamsMap = new SortedDictionary<string, string>();
-
             req.biz_content = JsonHelper.ToJson(refundReq, true);
 
-            paramsMap = GetKeyAndValue(req, true);
+            SortedDictionary<string, string> paramsMap = GetKeyAndValue(req, true);
             string strkey = interfaceParam.Appsecret;
             string strSign = GetMD5Sign(paramsMap, strkey);
             req.sign = strSign;
@@ -272,7 +260,7 @@ namespace ValdeLor.Bussiness
                 CommonUtils.SaveIntetfaceInfo(reqObj.StoreId, reqObj.OrderNo, reqObj.InterfaceId
                 , "UPAY退货", url + " 加密前数据：" + JsonHelper.ToJson(req) + " 加密后数据：" + strOldReq, "", "", "", -1, intlogkey);
             }
-            paramsStrDictionary = GetKeyAndValue(req, false);
+            SortedDictionary<string, string> paramsStrDictionary = GetKeyAndValue(req, false);
             //发送请求
             if (NetUtils.PostTransKeyAndValu(url, paramsStrDictionary, ref strResp))
             {

@@ -35,7 +35,7 @@ namespace ValdeLor.DBProc
             StringBuilder sbSql = new StringBuilder();
             try
             {
-                object oKey = new object();
+                object oKey;
                 sbSql.Append("select ID,NAME,APPKEY,APPSECRET,URL,VAL1,VAL2,VAL3,VAL4,VAL5 from POS_INTERFACE WHERE ID=:ID ");
                 if (!string.IsNullOrEmpty(reqObj.Sktno))
                 {

@@ -35,8 +35,8 @@ namespace ValdeLor.Data
 
 
     /// <summary>
-    /// Holds the stored settings for one gateway entry. In the code shown, Url is the post target,
-    /// Appsecret is the signing key, Val2 is the merchant number, Val3 is the terminal number and
+    /// Holds the stored settings for one gateway entry. Url is the post target, Appsecret is the
+    /// signing key, Val2 is the merchant number, Val3 is the terminal number and
     /// Val4 set to "1" turns on interface logging.
     /// </summary>
     public class InterfaceParam

@@ -4,8 +4,8 @@ namespace ValdeLor.Data
 {
     /// <summary>
     /// Common gateway header sent with every trade. request_id and term_request_id are built from
-    /// the till number, the receipt number and the time. The request builder shown here sets no
-    /// merchant_id, terminal_id or sign.
+    /// the till number, the receipt number and the time. PosProc.MakeRequest sets no merchant_id,
+    /// terminal_id or sign; PosBussiness adds them from the settings and the signature.
     /// </summary>
     public class PublicDataReq
     {
